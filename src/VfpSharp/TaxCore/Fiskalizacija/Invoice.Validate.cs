@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Serialization;
-using VfpSharp.TaxCore.Enums;
 using VfpSharp.TaxCore.Miscellaneous;
 
 namespace VfpSharp.TaxCore.Fiskalizacija;
