@@ -73,6 +73,16 @@ public class DatumTests
     }
 
     [Fact]
+    public void NowAndTodayAreReadAnewEachTime()
+    {
+        Datum first = Datum.Now;
+        System.Threading.Thread.Sleep(20);
+        Assert.True(Datum.Now > first);
+        Assert.True(Datum.UtcNow > first.ToUniversalTime());
+        Assert.Equal(DateTime.Today, Datum.Today.dateTime);
+    }
+
+    [Fact]
     public void BadTimeStringThrows()
     {
         Assert.Throws<FormatException>(() => Datum.TimeStringToMillis("1:2:3"));

@@ -16,4 +16,15 @@ public class FileUtilsTests
         Assert.Equal("Šifrared" + System.Environment.NewLine, FileUtils.FileToStr(file));
         File.Delete(file);
     }
+
+    [Fact]
+    public void AnsiFileReadsAsWindows1250UnlessItHasAByteOrderMark()
+    {
+        string file = Path.GetTempFileName();
+        File.WriteAllBytes(file, new byte[] { 0x8A, (byte)'i', 0xE8 });
+        Assert.Equal("Šič", FileUtils.FileToStrAnsi(file));
+        File.WriteAllText(file, "Šič", new System.Text.UTF8Encoding(true));
+        Assert.Equal("Šič", FileUtils.FileToStrAnsi(file));
+        File.Delete(file);
+    }
 }

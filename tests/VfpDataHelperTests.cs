@@ -41,6 +41,7 @@ public class VfpDataHelperTests : IDisposable
         string fields = FieldList("\"ID\",\"N\",1,0", "\"NAZIV\",\"C\",5,0");
         Assert.Equal("[{\"id\":1,\"naziv\":\"Šećer\"},{\"id\":2,\"naziv\":\"Čaj\"}]", VfpDataHelper.DbfToJson(dbf, fields));
         Assert.StartsWith("[{\"Sifra\":1,\"naziv\":\"Šećer\",\"cena\"", VfpDataHelper.DbfToJson(dbf, "", false, "id=Sifra,bad"));
+        Assert.Equal("[{\"InvoiceId\":1,\"naziv\":\"Šećer\"},{\"InvoiceId\":2,\"naziv\":\"Čaj\"}]", VfpDataHelper.DbfToJson(dbf, fields, false, "id=InvoiceId"));
 
         string outFile = Path.Combine(dir, "out.json");
         VfpDataHelper.DbfToJsonFile(dbf, outFile, fields, true);

@@ -32,9 +32,9 @@ namespace VfpSharp.Global
         public static Datum MinValue { get; } = new Datum(DateTime.MinValue);
         public static Datum UnixEpoch { get; } = new Datum(DateTime.UnixEpoch);
 
-        public static Datum Now { get; } = new Datum(DateTime.Now);
-        public static Datum Today { get; } = new Datum(DateTime.Today);
-        public static Datum UtcNow { get; } = new Datum(DateTime.UtcNow);
+        public static Datum Now => new Datum(DateTime.Now);
+        public static Datum Today => new Datum(DateTime.Today);
+        public static Datum UtcNow => new Datum(DateTime.UtcNow);
 
         /// <summary>
         /// This is set only in constructors. Every arithmetic and navigation method returns a new

@@ -9,8 +9,8 @@ namespace VfpSharp.Global
         public static string FileToStrAnsi(string fileName)
         {
             string str = "";
-            // ASCII is the fallback only; a byte order mark, when present, overrides it.
-            using (var sr = new StreamReader(fileName, System.Text.Encoding.ASCII,true))
+            // Windows-1250 is the fallback only; a byte order mark, when present, overrides it.
+            using (var sr = new StreamReader(fileName, CodePagesEncodingProvider.Instance.GetEncoding(1250),true))
             {
                 str = sr.ReadToEnd();
             }

@@ -93,10 +93,8 @@ namespace VfpSharp.VfpData
                     {
                         var originalField = fields[j];
                         string vfpName = originalField.FieldName;
-                        // The name is looked up in the map a second time, now using the already
-                        // mapped name. An entry whose value is also a key gets renamed twice.
-                        string key = fieldNameMap.TryGetValue(vfpName, out var mapped) ? mapped : vfpName.ToLower();
-                        row[key] = rec.Data[j];
+                        // The name was already mapped when the field list was read.
+                        row[vfpName] = rec.Data[j];
                     }
                     rows.Add(row);
                 }
