@@ -32,6 +32,15 @@ public class TableExtTests
         Assert.DoesNotContain("^", table.GetTabDelimitedString().ToString());
     }
 
+    [Fact]
+    public void CrLfIsEscapedAsOneUnitInCellsAndNames()
+    {
+        var table = new DataTable();
+        table.Columns.Add("a\r\nb");
+        table.Rows.Add("red1\r\nred2\nred3\rred4");
+        Assert.Equal("a_b" + Environment.NewLine + "red1\\r\\nred2\\nred3\\rred4", table.GetTabDelimitedString().ToString());
+    }
+
     [Theory]
     [InlineData("Šifra artikla", "Sifra_artikla")]
     [InlineData(" Cena (din.)/kom ", "Cena__din___kom")]

@@ -69,7 +69,7 @@ namespace VfpSharp.Ekstenzije
                     }
                     // CRLF must be escaped before lone LF and CR, or it would come out as "\r\n"
                     // built from two separate escapes rather than one.
-                    s = s.Replace(Environment.NewLine, "\\r\\n");
+                    s = s.Replace("\r\n", "\\r\\n");
                     s = s.Replace("\n", "\\n");
                     s = s.Replace("\r", "\\r");
                     // Tabs are escaped here, so the later replace of the delimiter with ";" finds
@@ -98,7 +98,7 @@ namespace VfpSharp.Ekstenzije
             {
                 fldname = fldname.Replace(dlm, ";");
             }
-            fldname = fldname.Replace(Environment.NewLine, "_");
+            fldname = fldname.Replace("\r\n", "_");
             fldname = fldname.Replace("\n", "_");
             // A lone CR becomes a blank here, and the blank replace below then turns it into "_".
             fldname = fldname.Replace("\r", " ");
