@@ -100,8 +100,8 @@ public class VfpSFtp : IDisposable
                 connectionInfo = new ConnectionInfo(server, port, username, ProxyTypes.Http, proxyhost, proxyport,  ProxyUsername, ProxyPassword, authenticationMethods.ToArray());
             }
             
-            // The client is stored before Connect runs, so if the connection fails, SftpClient
-            // stays non-null and later FtpConnect calls return true without retrying.
+            // The client is stored before Connect runs; if the connection fails, the catch below
+            // disposes it and sets SftpClient back to null, so a later FtpConnect tries again.
             SftpClient = new SftpClient(connectionInfo);
             // Timeout is in seconds.
             SftpClient.OperationTimeout = TimeSpan.FromSeconds(Timeout);
@@ -112,6 +112,7 @@ public class VfpSFtp : IDisposable
         catch (Exception e)
         {
             ErrorMessage = e.Message;
+            FtpDisconnect();
             return false;
         }
         return true;
