@@ -32,6 +32,20 @@ public class VfpDataHelperTests : IDisposable
         Assert.Equal("[{\"id\":1,\"naziv\":\"Šećer\",\"cena\":120.50,\"aktivan\":true,\"napomena\":\"\"}," +
                      "{\"id\":2,\"naziv\":\"Čaj\",\"cena\":89.99,\"aktivan\":false,\"napomena\":\"x\"}]",
             VfpDataHelper.DbfToJson(Dbf(), null));
+
+        string path = Path.Combine(dir, "vrednosti.dbf"), s100 = new string('a', 100), s300 = new string('b', 300);
+        foreach (var (given, back) in new[]
+        {
+            ("[{\"n\":12.5},{\"n\":7.25}]", "[{\"n\":12.5},{\"n\":7.25}]"),
+            ("[{\"n\":1.25},{\"n\":100}]", "[{\"n\":1.25},{\"n\":100}]"),
+            ("[{\"d\":\"2024-02-10T14:07:09\"}]", "[{\"d\":\"2024-02-10T14:07:09\"}]"),
+            ($"[{{\"s\":\"{s100}\"}},{{\"s\":\"{s300}\"}}]", $"[{{\"s\":\"{s100}\"}},{{\"s\":\"{s300[..254]}\"}}]"),
+            ("[{\"a\":\"x\",\"o\":{\"e\":1}},{\"a\":\"y\",\"o\":[1,2]}]", "[{\"a\":\"x\",\"o\":\"{\\\"e\\\":1}\"},{\"a\":\"y\",\"o\":\"[1,2]\"}]")
+        })
+        {
+            VfpDataHelper.JsonToDbf(given, path);
+            Assert.Equal(back, VfpDataHelper.DbfToJson(path, null));
+        }
     }
 
     [Fact]

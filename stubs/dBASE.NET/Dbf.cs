@@ -1,6 +1,6 @@
 // Stand-in for the dBASE.NET package, which no registry here serves: only what VfpSharp calls.
 // It reads dBASE III and Visual FoxPro tables (memo text from the .fpt beside the table) and
-// writes Visual FoxPro tables with character, numeric, float, logical, date and datetime fields.
+// writes Visual FoxPro tables with character, numeric, float, logical, date, datetime and memo fields.
 using System;
 using System.Buffers.Binary;
 using System.Collections.Generic;
@@ -15,6 +15,9 @@ namespace dBASE.NET
     {
         /// <summary>Julian day number of 1 January 0001, the first day DateTime holds.</summary>
         private const int JulianDayOfMinValue = 1721426;
+
+        /// <summary>The block size of the memo files this stand-in writes; their header fills the first 512 bytes.</summary>
+        private const int MemoBlockSize = 64;
 
         /// <summary>The code page mark Visual FoxPro keeps in header byte 29.</summary>
         private static readonly Dictionary<int, byte> CodePageMarks = new Dictionary<int, byte>
@@ -134,7 +137,8 @@ namespace dBASE.NET
         }
 
         /// <summary>
-        /// Writes Fields and Records as a Visual FoxPro table, whatever the version asked for.
+        /// Writes Fields and Records as a Visual FoxPro table, whatever the version asked for, with
+        /// the text of any memo field in an .fpt file beside it.
         /// </summary>
         public void Write(string path, DbfVersion version)
         {
@@ -142,6 +146,9 @@ namespace dBASE.NET
             int offset = 1;
             foreach (var field in Fields)
             {
+                // Visual FoxPro keeps a memo's block number in 4 bytes.
+                if (field.Type == DbfFieldType.Memo)
+                    field.Length = 4;
                 field.Offset = offset;
                 offset += field.Length;
             }
@@ -155,6 +162,14 @@ namespace dBASE.NET
             BinaryPrimitives.WriteInt32LittleEndian(header.AsSpan(4), Records.Count);
             BinaryPrimitives.WriteUInt16LittleEndian(header.AsSpan(8), (ushort)headerLength);
             BinaryPrimitives.WriteUInt16LittleEndian(header.AsSpan(10), (ushort)offset);
+            MemoryStream memo = null;
+            if (Fields.Any(f => f.Type == DbfFieldType.Memo))
+            {
+                header[28] = 0x02;
+                memo = new MemoryStream();
+                memo.SetLength(512);
+                memo.Position = 512;
+            }
             header[29] = CodePageMarks.TryGetValue(encoding.CodePage, out var mark) ? mark : (byte)0;
             for (int i = 0; i < Fields.Count; i++)
             {
@@ -175,20 +190,31 @@ namespace dBASE.NET
             {
                 Array.Fill(record, (byte)' ');
                 for (int i = 0; i < Fields.Count; i++)
-                    WriteValue(Fields[i], rec.Data[i], record.AsSpan(Fields[i].Offset, Fields[i].Length));
+                    WriteValue(Fields[i], rec.Data[i], record.AsSpan(Fields[i].Offset, Fields[i].Length), memo);
                 stream.Write(record);
             }
             stream.WriteByte(0x1A);
+
+            if (memo != null)
+            {
+                // The memo file's header: the next free block, then the block size at byte 6.
+                var memoHeader = new byte[8];
+                BinaryPrimitives.WriteInt32BigEndian(memoHeader, (int)(memo.Length / MemoBlockSize));
+                BinaryPrimitives.WriteUInt16BigEndian(memoHeader.AsSpan(6), MemoBlockSize);
+                memo.Position = 0;
+                memo.Write(memoHeader);
+                File.WriteAllBytes(Path.ChangeExtension(path, ".fpt"), memo.ToArray());
+            }
         }
 
         /// <summary>
         /// Fills one field of a record, which starts as blanks; a null value leaves it blank.
         /// </summary>
-        private void WriteValue(DbfField field, object value, Span<byte> dest)
+        private void WriteValue(DbfField field, object value, Span<byte> dest, MemoryStream memo)
         {
             if (value == null)
             {
-                if (field.Type == DbfFieldType.DateTime)
+                if (field.Type == DbfFieldType.DateTime || field.Type == DbfFieldType.Memo)
                     dest.Clear();
                 return;
             }
@@ -200,10 +226,15 @@ namespace dBASE.NET
                     break;
                 case DbfFieldType.Numeric:
                 case DbfFieldType.Float:
-                    text = Convert.ToDecimal(value, CultureInfo.InvariantCulture).ToString("F" + field.Precision, CultureInfo.InvariantCulture).PadLeft(field.Length);
-                    // A number too wide for its field is stored as asterisks, as dBASE does.
+                    decimal number = Convert.ToDecimal(value, CultureInfo.InvariantCulture);
+                    text = number.ToString("F" + field.Precision, CultureInfo.InvariantCulture);
+                    // A number too wide with the field's decimals is written as its own text; one
+                    // still too wide for its field is stored as asterisks, as dBASE does.
+                    if (text.Length > field.Length)
+                        text = number.ToString(CultureInfo.InvariantCulture);
                     if (text.Length > field.Length)
                         text = new string('*', field.Length);
+                    text = text.PadLeft(field.Length);
                     break;
                 case DbfFieldType.Logical:
                     text = (bool)value ? "T" : "F";
@@ -215,6 +246,19 @@ namespace dBASE.NET
                     var dateTime = (DateTime)value;
                     BinaryPrimitives.WriteInt32LittleEndian(dest, (int)(dateTime.Date.Ticks / TimeSpan.TicksPerDay) + JulianDayOfMinValue);
                     BinaryPrimitives.WriteInt32LittleEndian(dest.Slice(4), (int)dateTime.TimeOfDay.TotalMilliseconds);
+                    return;
+                case DbfFieldType.Memo:
+                    // The text takes the next free blocks of the memo file: its type (1, text) and
+                    // length, big-endian, then the text. The record keeps the first block's number.
+                    byte[] memoText = encoding.GetBytes(Convert.ToString(value, CultureInfo.InvariantCulture));
+                    BinaryPrimitives.WriteInt32LittleEndian(dest, (int)(memo.Length / MemoBlockSize));
+                    var blockHeader = new byte[8];
+                    BinaryPrimitives.WriteInt32BigEndian(blockHeader, 1);
+                    BinaryPrimitives.WriteInt32BigEndian(blockHeader.AsSpan(4), memoText.Length);
+                    memo.Write(blockHeader);
+                    memo.Write(memoText);
+                    memo.SetLength((memo.Length + MemoBlockSize - 1) / MemoBlockSize * MemoBlockSize);
+                    memo.Position = memo.Length;
                     return;
                 default:
                     throw new NotSupportedException("This stand-in does not write " + field.Type + " fields.");

@@ -13,7 +13,7 @@ namespace dBASE.NET
 
         public string Name { get; }
         public DbfFieldType Type { get; }
-        internal byte Length { get; }
+        internal byte Length { get; set; }
         internal byte Precision { get; }
         /// <summary>Where the field starts in a record; byte 0 is the deletion flag.</summary>
         internal int Offset { get; set; }

@@ -409,20 +409,20 @@ namespace VfpSharp.VfpData
                     if (!fieldOrder.TryGetValue(prop.Name, out var meta))
                         meta = (JsonValueKind.Undefined, 0, 0);
 
-                    if (meta.maxLen == 0 && meta.kind == JsonValueKind.String)
-                        meta.maxLen = 20; // default fallback
-
                     switch (val.ValueKind)
                     {
                         case JsonValueKind.String:
                             if (DateTime.TryParse(val.GetString(), out _))
+                            {
                                 meta.kind = JsonValueKind.String;
+                                meta.maxLen = Math.Max(meta.maxLen, 20); // default fallback
+                            }
                             else
                             {
                                 meta.kind = JsonValueKind.String;
                                 meta.maxLen = Math.Max(meta.maxLen, val.GetString().Length);
                                 if (meta.maxLen > 254)
-                                    meta.maxLen = 24;
+                                    meta.maxLen = 254;
                             }
                             break;
                         case JsonValueKind.Number:
@@ -514,6 +514,9 @@ namespace VfpSharp.VfpData
                             dbfRec.Data[index] = DateTime.Parse(val.GetString());
                             break;
                         case DbfFieldType.Memo:
+                            // An object, array, number or boolean is kept as its JSON text.
+                            dbfRec.Data[index] = val.ValueKind is JsonValueKind.String or JsonValueKind.Null ? val.GetString() : val.GetRawText();
+                            break;
                         case DbfFieldType.Character:
                             dbfRec.Data[index] = val.GetString();
                             break;
