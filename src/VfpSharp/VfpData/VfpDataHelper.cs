@@ -440,6 +440,9 @@ namespace VfpSharp.VfpData
                             meta.kind = JsonValueKind.True;
                             break;
                         case JsonValueKind.Null:
+                            // A null keeps the kind of a column that already holds a value.
+                            if (fieldOrder.ContainsKey(prop.Name))
+                                break;
                             meta.kind = JsonValueKind.String;
                             meta.maxLen = Math.Max(meta.maxLen, 1);
                             break;
@@ -508,17 +511,16 @@ namespace VfpSharp.VfpData
                                 dbfRec.Data[index] = val.GetDecimal();
                             break;
                         case DbfFieldType.Logical:
-                            dbfRec.Data[index] = val.GetBoolean();
+                            if (val.ValueKind is JsonValueKind.True or JsonValueKind.False)
+                                dbfRec.Data[index] = val.GetBoolean();
                             break;
                         case DbfFieldType.DateTime:
                             dbfRec.Data[index] = DateTime.Parse(val.GetString());
                             break;
                         case DbfFieldType.Memo:
                             // An object, array, number or boolean is kept as its JSON text.
-                            dbfRec.Data[index] = val.ValueKind is JsonValueKind.String or JsonValueKind.Null ? val.GetString() : val.GetRawText();
-                            break;
                         case DbfFieldType.Character:
-                            dbfRec.Data[index] = val.GetString();
+                            dbfRec.Data[index] = val.ValueKind is JsonValueKind.String or JsonValueKind.Null ? val.GetString() : val.GetRawText();
                             break;
                         default:
                             dbfRec.Data[index] = val.GetString();
