@@ -39,7 +39,9 @@ public class VfpDataHelperTests : IDisposable
             ("[{\"n\":12.5},{\"n\":7.25}]", "[{\"n\":12.5},{\"n\":7.25}]"),
             ("[{\"n\":1.25},{\"n\":100}]", "[{\"n\":1.25},{\"n\":100}]"),
             ("[{\"d\":\"2024-02-10T14:07:09\"}]", "[{\"d\":\"2024-02-10T14:07:09\"}]"),
-            ($"[{{\"s\":\"{s100}\"}},{{\"s\":\"{s300}\"}}]", $"[{{\"s\":\"{s100}\"}},{{\"s\":\"{s300[..254]}\"}}]"),
+            ("[{\"d\":\"2024-02-10T14:07:09.1234567+01:00\"}]", "[{\"d\":\"2024-02-10T14:07:09.1234567+01:00\"}]"),
+            ("[{\"a\":1,\"dugackonaziv\":\"x\"},{\"dugackonaziv\":\"y\"}]", "[{\"a\":1,\"field002\":\"x\"},{\"a\":null,\"field002\":\"y\"}]"),
+            ($"[{{\"s\":\"{s100}\"}},{{\"s\":\"{s300}\"}}]", $"[{{\"s\":\"{s100}\"}},{{\"s\":\"{s300}\"}}]"),
             ("[{\"a\":\"x\",\"o\":{\"e\":1}},{\"a\":\"y\",\"o\":[1,2]}]", "[{\"a\":\"x\",\"o\":\"{\\\"e\\\":1}\"},{\"a\":\"y\",\"o\":\"[1,2]\"}]"),
             ("[{\"id\":1,\"ok\":true,\"s\":\"a\"},{\"id\":null,\"ok\":null,\"s\":null}]", "[{\"id\":1,\"ok\":true,\"s\":\"a\"},{\"id\":null,\"ok\":null,\"s\":\"\"}]"),
             ("[{\"ok\":null},{\"ok\":false}]", "[{\"ok\":null},{\"ok\":false}]"),
@@ -85,20 +87,20 @@ public class VfpDataHelperTests : IDisposable
     [Fact]
     public void JsonToDelimitedFilesFollowRootAndFillGaps()
     {
-        string json = "{\"data\":{\"items\":[{\"a\":1,\"b\":\"x\\ty\"},{\"a\":2.5,\"c\":true,\"d\":{\"e\":null}}]}}";
+        string json = "{\"data\":{\"items\":[{\"a\":1,\"b\":\"x\\ty, \\\"z\\\"\"},{\"a\":2.5,\"c\":true,\"d\":{\"e\":null}}]}}";
         string jsonFile = Path.Combine(dir, "in.json");
         File.WriteAllText(jsonFile, json);
         string tab = Path.Combine(dir, "out.txt"), csv = Path.Combine(dir, "out.csv");
         string nl = Environment.NewLine;
 
         VfpDataHelper.JsonToTabDelimitedFile(json, tab, "NULL", "/data/items");
-        string expected = "a\tb\tc\td" + nl + "1\tx y\tNULL\tNULL" + nl + "2.5\tNULL\t.T.\t{\"e\":null}" + nl;
+        string expected = "a\tb\tc\td" + nl + "1\tx y, \"z\"\tNULL\tNULL" + nl + "2.5\tNULL\t.T.\t{\"e\":null}" + nl;
         Assert.Equal(expected, File.ReadAllText(tab));
         VfpDataHelper.JsonFileToTabDelimitedFile(jsonFile, tab, "NULL", "data/items");
         Assert.Equal(expected, File.ReadAllText(tab));
 
         VfpDataHelper.JsonToCSVFile(json, csv, "", "data/items");
-        expected = "a,b,c,d" + nl + "1,x y,," + nl + "2.5,,.T.,{\"e\":null}" + nl;
+        expected = "a,b,c,d" + nl + "1,\"x y, \"\"z\"\"\",," + nl + "2.5,,.T.,{\"e\":null}" + nl;
         Assert.Equal(expected, File.ReadAllText(csv));
         VfpDataHelper.JsonFileToCSVFile(jsonFile, csv, "", "data/items");
         Assert.Equal(expected, File.ReadAllText(csv));

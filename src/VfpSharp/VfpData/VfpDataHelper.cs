@@ -119,7 +119,7 @@ namespace VfpSharp.VfpData
                 rows,
                 new JsonSerializerOptions
                 {
-                    WriteIndented = lnPrettify.Value,
+                    WriteIndented = lnPrettify == true,
                     Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping
                 }
             );
@@ -237,7 +237,9 @@ namespace VfpSharp.VfpData
                 {
                     if (!o.TryGetProperty(col, out var v) || v.ValueKind == JsonValueKind.Null)
                         return nullString;
-                    return Escape(v);
+                    // A value holding the delimiter is quoted, its own quotes doubled, as CSV does.
+                    var s = Escape(v);
+                    return s.Contains(delimiter) ? "\"" + s.Replace("\"", "\"\"") + "\"" : s;
                 });
                 sw.WriteLine(string.Join(delimiter, vals));
             }
@@ -415,14 +417,13 @@ namespace VfpSharp.VfpData
                             if (DateTime.TryParse(val.GetString(), out _))
                             {
                                 meta.kind = JsonValueKind.String;
-                                meta.maxLen = Math.Max(meta.maxLen, 20); // default fallback
+                                meta.maxLen = Math.Max(meta.maxLen, Math.Max(val.GetString().Length, 20)); // default fallback
                             }
                             else
                             {
                                 meta.kind = JsonValueKind.String;
+                                // A string over 254 characters, the widest Character field, makes a Memo field.
                                 meta.maxLen = Math.Max(meta.maxLen, val.GetString().Length);
-                                if (meta.maxLen > 254)
-                                    meta.maxLen = 254;
                             }
                             break;
                         case JsonValueKind.Number:
@@ -492,13 +493,12 @@ namespace VfpSharp.VfpData
                 {
                     fName = prop.Name;
 
-                    // A property whose name was too long is found again through the same
-                    // positional field### name. This works only when the property sits at the same
-                    // position as it did in step 1.
+                    // A property whose name was too long is found again through the field### name
+                    // numbered by its position in step 1's field order.
                     var field = dbf.Fields.FirstOrDefault(f => f.Name == fName);
                     if (field == null)
                     {
-                        fName = "field" + fCounter.ToString("D3");
+                        fName = "field" + (fieldOrder.Keys.ToList().IndexOf(prop.Name) + 1).ToString("D3");
                         field = dbf.Fields.FirstOrDefault(f => f.Name == fName);
                     }
                     var val = prop.Value;
