@@ -2,7 +2,11 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using Xunit;
 using Sftp = VfpSharp.VfpSFtp.VfpSFtp;
 
@@ -41,6 +45,28 @@ public class VfpSFtpTests : IClassFixture<SshServer>
 
         using var hostPort = new Sftp { Port = 1 };
         Assert.True(hostPort.FtpConnect("127.0.0.1:" + server.Port, 0, SshServer.User, SshServer.Password), hostPort.ErrorMessage);
+
+        var proxy = new TcpListener(IPAddress.Loopback, 0);
+        proxy.Start();
+        Task relay = Relay(proxy);
+        using var byProxy = new Sftp { ProxyName = "127.0.0.1:" + ((IPEndPoint)proxy.LocalEndpoint).Port };
+        Assert.True(byProxy.FtpConnect("127.0.0.1", server.Port, SshServer.User, SshServer.Password), byProxy.ErrorMessage);
+        Assert.NotNull(byProxy.ListDirectory(""));
+        proxy.Stop();
+    }
+
+    /// <summary>An HTTP proxy for one connection: takes "CONNECT host:port", then relays bytes.</summary>
+    private static async Task Relay(TcpListener proxy)
+    {
+        using TcpClient client = await proxy.AcceptTcpClientAsync();
+        NetworkStream fromClient = client.GetStream();
+        var request = new StringBuilder();
+        for (int b; !request.ToString().EndsWith("\r\n\r\n") && (b = fromClient.ReadByte()) >= 0; )
+            request.Append((char)b);
+        string[] target = request.ToString().Split(' ')[1].Split(':');
+        using var upstream = new TcpClient(target[0], int.Parse(target[1]));
+        await fromClient.WriteAsync(Encoding.ASCII.GetBytes("HTTP/1.0 200 Connection established\r\n\r\n"));
+        await Task.WhenAny(fromClient.CopyToAsync(upstream.GetStream()), upstream.GetStream().CopyToAsync(fromClient));
     }
 
     [Fact]
@@ -96,12 +122,15 @@ public class VfpSFtpTests : IClassFixture<SshServer>
         sftp.CreateDirectory(remote);
         sftp.CreateDirectory(remote + "/sub");
         sftp.UploadFile(LocalFile(remote, "abc"), remote + "/a.txt");
+        using (var big = File.Create(Path.Combine(sftp.SftpClient.WorkingDirectory, remote, "big.bin")))
+            big.SetLength(3L << 30);
 
         var files = sftp.ListDirectory(remote);
         var a = files.Single(f => f.Name == "a.txt");
         Assert.Equal((3, false, true), (a.Length, a.IsDirectory, a.IsRegularFile));
         Assert.EndsWith("/" + remote + "/a.txt", a.FullName);
         Assert.True(files.Single(f => f.Name == "sub").IsDirectory);
+        Assert.Equal(3L << 30, files.Single(f => f.Name == "big.bin").Length);
 
         string[] lines = sftp.ListDirectoryAsTabDelimited(remote).Split(Environment.NewLine);
         Assert.Equal("FullName\tName\tLength\tLastWriteTime\tLastAccessTime\tIsDirectory\tIsRegularFile", lines[0]);
@@ -114,11 +143,12 @@ public class VfpSFtpTests : IClassFixture<SshServer>
         var table = new DataTable();
         table.ReadXml(xml);
         Assert.Equal(files.Select(f => f.Name).Order(), table.Rows.Cast<DataRow>().Select(r => (string)r["Name"]).Order());
-        Assert.Equal(3, table.Rows.Cast<DataRow>().Single(r => (string)r["Name"] == "a.txt")["Length"]);
+        Assert.Equal(3L, table.Rows.Cast<DataRow>().Single(r => (string)r["Name"] == "a.txt")["Length"]);
 
         Assert.Null(sftp.ListDirectory(remote + "/none"));
         Assert.False(string.IsNullOrEmpty(sftp.ErrorMessage));
         sftp.DeleteFile(remote + "/a.txt");
+        sftp.DeleteFile(remote + "/big.bin");
         sftp.RemoveDirectory(remote + "/sub");
         sftp.RemoveDirectory(remote);
     }

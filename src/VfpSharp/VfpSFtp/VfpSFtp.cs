@@ -86,16 +86,14 @@ public class VfpSFtp : IDisposable
             else
             {
                 string proxyhost = ProxyName;
-                // Used when no port is given. A proxy name with three colon-separated parts, such
-                // as "http:host:3128", keeps its first two parts as the host ("http:host") and
-                // takes 3128 as the port. A plain "host:3128" has only two parts, so it is passed
-                // whole as the host and the port stays 8080.
+                // Used when no port is given. The part after the last colon is the port: "host:3128"
+                // gives host and 3128, and "http:host:3128" keeps "http:host" as the host.
                 int proxyport = 8080;
                 var arrHost = ProxyName.Split(':');
-                if (arrHost.Length > 2)
+                if (arrHost.Length > 1)
                 {
-                  proxyhost = arrHost[0] + ":" + arrHost[1];
-                  int.TryParse(arrHost[2], out proxyport);
+                  proxyhost = string.Join(":", arrHost[..^1]);
+                  int.TryParse(arrHost[^1], out proxyport);
                 }
                 connectionInfo = new ConnectionInfo(server, port, username, ProxyTypes.Http, proxyhost, proxyport,  ProxyUsername, ProxyPassword, authenticationMethods.ToArray());
             }
@@ -144,7 +142,7 @@ public class VfpSFtp : IDisposable
           List<FtpFile> ftpList = new List<FtpFile>();
           foreach (var file in listDirectory) {
               ftpList.Add( new FtpFile { 
-                FullName=file.FullName, Name=file.Name, Length=Convert.ToInt32(file.Length), 
+                FullName=file.FullName, Name=file.Name, Length=file.Length, 
                 LastWriteTime=file.LastWriteTime, LastAccessTime=file.LastAccessTime, 
                 IsDirectory=file.IsDirectory, IsRegularFile=file.IsRegularFile});
           }
