@@ -29,6 +29,7 @@ public class DatumTests
         Assert.Equal(a, b.OduzmiTimeSpan(TimeSpan.FromHours(2)));
         Assert.True(b.IsGreaterOf(a) && a.IsLessOf(b) && a.IsLessOrEqualOf(a) && !a.IsGreaterOf(a));
         Assert.True(a != b && a == Datum.CreateFromTicks(a.Ticks));
+        Assert.True(a != null && !(a == null) && !Datum.Equals(a, null) && (Datum)null == null);
         Assert.Equal(1, a.CompareTo(null));
         Assert.Equal(1, a.CompareTo("2024-02-28"));
         Assert.Equal(-1, Datum.Compare(a, b));

@@ -114,7 +114,7 @@ namespace VfpSharp.Global
 
         public static Datum GetInstance_13(DateTime dt) => new Datum(dt);
 
-        public static bool Equals(Datum t1, Datum t2) => DateTime.Equals(t1.dateTime, t2.dateTime);
+        public static bool Equals(Datum t1, Datum t2) => t1 == t2;
 
         public static bool IsLeapYear(int Year) => DateTime.IsLeapYear(Year);
 
@@ -145,11 +145,11 @@ namespace VfpSharp.Global
 
         /// <summary>
         /// DateTime equality compares ticks only, so two values with different Kind but the same
-        /// ticks are equal.
+        /// ticks are equal. A null equals only null.
         /// </summary>
-        public static bool operator ==(Datum d1, Datum d2) => d1.dateTime == d2.dateTime;
+        public static bool operator ==(Datum d1, Datum d2) => d1 is null ? d2 is null : d1.Equals(d2);
 
-        public static bool operator !=(Datum d1, Datum d2) => d1.dateTime != d2.dateTime;
+        public static bool operator !=(Datum d1, Datum d2) => !(d1 == d2);
 
         public static bool operator < (Datum t1, Datum t2) => t1.dateTime < t2.dateTime;
         public static bool operator > (Datum t1, Datum t2) => t1.dateTime > t2.dateTime;
