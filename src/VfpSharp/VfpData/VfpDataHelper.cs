@@ -486,7 +486,6 @@ namespace VfpSharp.VfpData
             // 3. Popuni vrednosti iz svakog JSON objekta
             foreach (var row in rows)
             {
-                fCounter = 1;
                 fName = "";
                 var dbfRec = dbf.CreateRecord();
                 foreach (var prop in row.EnumerateObject())
@@ -526,8 +525,6 @@ namespace VfpSharp.VfpData
                             dbfRec.Data[index] = val.GetString();
                             break;
                     }
-
-                    fCounter++;
                 }
             }
 
