@@ -1,11 +1,6 @@
 using System;
-using System.Data.Common;
-using System.Data.SqlTypes;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
-using static System.Net.Mime.MediaTypeNames;
-using System.Linq.Expressions;
-using VfpLibrary;
 
 namespace VfpSharp.Global
 {

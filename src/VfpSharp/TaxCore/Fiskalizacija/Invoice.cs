@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Converters;
-using VfpSharp.TaxCore.Fiskalizacija;
 using VfpSharp.TaxCore.Interfaces;
 using VfpSharp.TaxCore.Miscellaneous;
 
