@@ -118,15 +118,15 @@ public class VfpSFtp : IDisposable
     public void ListDirectoryAsXmlFile(string path, string fileName) {
         // If the listing fails, this gets null, and the ErrorMessage set by ListDirectory is what
         // explains it.
-        FtpFile[] ftpLsitFile = ListDirectory(path);
-        DataTable dataTable = ftpLsitFile.ToDataTable("tabela");
+        FtpFile[] ftpFiles = ListDirectory(path);
+        DataTable dataTable = ftpFiles.ToDataTable("tabela");
         dataTable.WriteXml(fileName, XmlWriteMode.WriteSchema);
     }
     public string ListDirectoryAsTabDelimited(string path) {
-        FtpFile[] ftpLsitFile = ListDirectory(path);
-        DataTable dataTable = ftpLsitFile.ToDataTable("tabela");
-        StringBuilder unSB = dataTable.GetTabDelimitedString(true);
-        return unSB.ToString();
+        FtpFile[] ftpFiles = ListDirectory(path);
+        DataTable dataTable = ftpFiles.ToDataTable("tabela");
+        StringBuilder tabDelimited = dataTable.GetTabDelimitedString(true);
+        return tabDelimited.ToString();
     }
     
     /// <summary>
