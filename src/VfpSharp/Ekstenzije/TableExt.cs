@@ -35,10 +35,10 @@ namespace VfpSharp.Ekstenzije
         public static StringBuilder GetTabDelimitedString(this DataTable dtData, bool VFPDate = false)
         {
             StringBuilder sbData = new StringBuilder();
-            string sDelimiter = '\t'.ToString();
+            string sDelimiter = "\t";
             for (int i = 0; i < dtData.Columns.Count; i++)
             {
-                string s = dtData.Columns[i].ColumnName.ToString();
+                string s = dtData.Columns[i].ColumnName;
                 s = GetValidFieldName(sDelimiter, s);
                 if (i == dtData.Columns.Count - 1)
                     sbData.Append(s);
@@ -63,7 +63,7 @@ namespace VfpSharp.Ekstenzije
                             // The caret is literal text in the format, so 5 Mar 2021 14:07:09
                             // becomes "^2021-03-05T14:07:09", a form the older database reads as a
                             // date-time literal.
-                            s = (((DateTime)dtData.Rows[row][i]).ToString("^yyyy-MM-ddTHH:mm:ss"));
+                            s = ((DateTime)dtData.Rows[row][i]).ToString("^yyyy-MM-ddTHH:mm:ss");
                         }
                     }
                     // CRLF must be escaped before lone LF and CR, or it would come out as "\r\n"
@@ -102,14 +102,14 @@ namespace VfpSharp.Ekstenzije
             // A lone CR becomes a blank here, and the blank replace below then turns it into "_".
             fldname = fldname.Replace("\r", " ");
             fldname = fldname.Replace("\t", "_");
-            fldname = fldname.Replace((char)13, '_');
+            fldname = fldname.Replace('\r', '_');
             // replace blankovi
-            fldname = fldname.Replace((char)32, '_');
+            fldname = fldname.Replace(' ', '_');
             // zamijeni srpske dijakritičke znakove
             fldname = StringUtil.ChrTran(fldname, "-ŠĐČĆŽšđčćž", "_SDCCZsdccz");
             //Replace nedopustene znake:!@#$%^&*()+-={}:|<>?;',./
             fldname = StringUtil.ChrTran(fldname, "!@#$%^&*()+-={}:|<>?;',./", "_________________________");
-            fldname = fldname.Replace((char)34, '_');
+            fldname = fldname.Replace('"', '_');
             fldname = fldname.Replace("\\", "_");
             return fldname;
         }

@@ -470,8 +470,7 @@ namespace VfpSharp.Global
             // the modulo keeps the result non-negative, because C# % keeps the sign of a negative
             // operand. Sunday gives (7 - 1) % 7 = 6 days back to Monday, and Monday gives 0.
             int diff = (7 + (dateTime.DayOfWeek - DayOfWeek.Monday)) % 7;
-            DateTime dateStart = dateTime;
-            dateStart = dateStart.AddDays(-1 * diff);
+            DateTime dateStart = dateTime.AddDays(-diff);
             // Date cuts the time to midnight, so every ThisWeek* method returns midnight, while
             // the Next* methods keep the original time of day.
             return new Datum(dateStart.Date);

@@ -91,10 +91,8 @@ namespace VfpSharp.VfpData
                     var row = new Dictionary<string, object>();
                     for (int j = 0; j < fields.Count; j++)
                     {
-                        var originalField = fields[j];
-                        string vfpName = originalField.FieldName;
                         // The name was already mapped when the field list was read.
-                        row[vfpName] = rec.Data[j];
+                        row[fields[j].FieldName] = rec.Data[j];
                     }
                     rows.Add(row);
                 }
@@ -458,7 +456,6 @@ namespace VfpSharp.VfpData
 
             // 2. kreiraj DBF i definiši strukturu
             var dbf = new Dbf(enc);
-            fName = "";
             int fCounter = 1;
 
             foreach (var (name, meta) in fieldOrder)
@@ -486,7 +483,6 @@ namespace VfpSharp.VfpData
             // 3. Popuni vrednosti iz svakog JSON objekta
             foreach (var row in rows)
             {
-                fName = "";
                 var dbfRec = dbf.CreateRecord();
                 foreach (var prop in row.EnumerateObject())
                 {

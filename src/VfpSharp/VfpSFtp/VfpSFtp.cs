@@ -184,8 +184,7 @@ public class VfpSFtp : IDisposable
     public bool Exists(string remoteFileOrDir) {
         try
         {
-          bool ret = SftpClient.Exists(remoteFileOrDir);
-          return ret;
+          return SftpClient.Exists(remoteFileOrDir);
         }
         catch (Exception e)
         {

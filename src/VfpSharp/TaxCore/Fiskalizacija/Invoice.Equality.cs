@@ -19,11 +19,8 @@ public partial class Invoice
     /// </summary>
     public bool EqualsNoId( Invoice other )
     {
-        var zam = true;
-        zam = other is not null && Cashier is not null && Cashier.Equals( other.Cashier ) &&
-              DateAndTimeOfPos.Equals( other.DateAndTimeOfPos ) && TotalAmount == other.TotalAmount;
-
-        return zam;
+        return other is not null && Cashier is not null && Cashier.Equals( other.Cashier ) &&
+               DateAndTimeOfPos.Equals( other.DateAndTimeOfPos ) && TotalAmount == other.TotalAmount;
     }
 
 
